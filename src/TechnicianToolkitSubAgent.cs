@@ -79,7 +79,7 @@ namespace Torritix.SupportAssist.Client.Agent.TechnicianToolkit
             // StartThread returns before the agent reports started, so the loop below polls
             // IsStarted and yields the processor between checks instead of waiting on a handle.
             _agent.StartThread();
-            logger.Info($"Support Assist agent started with thread id: {Thread.GetCurrentProcessorId()}");
+            logger.Info($"Support Assist agent started with thread id: {Thread.CurrentThread.ManagedThreadId}");
 
             // Can yield control since thread isn't started immediately,
             while (!_agentWrapper.IsStarted(_agent))
