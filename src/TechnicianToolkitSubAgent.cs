@@ -42,6 +42,12 @@ namespace Torritix.SupportAssist.Client.Agent.TechnicianToolkit
 
         private Torritix.Client.Framework.Agent.Agent _agent { get; set; }
 
+        /// <summary>
+        /// Held while the agent is stopped, disposed and cleared, which StartAgent and DisposeAgent
+        /// can do on two threads at once
+        /// </summary>
+        private readonly object _agentLock = new object();
+
         private static readonly ILogger logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         /// <summary>
@@ -106,12 +112,15 @@ namespace Torritix.SupportAssist.Client.Agent.TechnicianToolkit
 
             // DisposeAgent may already have stopped the agent and cleared it, so it is only
             // stopped here when still present.
-            if (_agent != null)
+            lock (_agentLock)
             {
-                _agent.StopThread();
-                _agent.Dispose();
+                if (_agent != null)
+                {
+                    _agent.StopThread();
+                    _agent.Dispose();
+                }
+                _agent = null;
             }
-            _agent = null;
         }
         #endregion
 
@@ -136,9 +145,12 @@ namespace Torritix.SupportAssist.Client.Agent.TechnicianToolkit
             // Signalling first lets the wait in StartAgent end, while this thread stops and
             // disposes the agent itself.
             SignalAgentToCloseAsync();
-            _agent?.StopThread();
-            _agent?.Dispose();
-            _agent = null;
+            lock (_agentLock)
+            {
+                _agent?.StopThread();
+                _agent?.Dispose();
+                _agent = null;
+            }
         }
 
         /// <summary>
