@@ -83,7 +83,7 @@ namespace Torritix.SupportAssist.Client.Agent.TechnicianToolkit
             {
                 // Subscribed before StartAgent because StartAgent blocks; an unhandled exception
                 // then disposes the agent, which also signals the blocked wait to return.
-                AppDomain.CurrentDomain.UnhandledException += CurrentDomain_ProcessExit;
+                AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
                 _technicianToolkitAgent.StartAgent();
             }
             catch (Exception ex)
@@ -97,7 +97,7 @@ namespace Torritix.SupportAssist.Client.Agent.TechnicianToolkit
         /// </summary>
         /// <param name="sender">Sender object</param>
         /// <param name="e">Unhandled exception event arguments</param>
-        private static void CurrentDomain_ProcessExit(object sender, UnhandledExceptionEventArgs e)
+        private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             // Close Technician Toolkit Agent.
             if (_technicianToolkitAgent != null)
