@@ -1,4 +1,3 @@
-using Torritix.SupportAssist.Client.Agent.TechnicianToolkit;
 using Torritix.SupportAssist.Client.Utilities;
 using System;
 using System.Reflection;
@@ -36,7 +35,7 @@ namespace Torritix.SupportAssist.Client.Agent.TechnicianToolkit
                 // Check that no other instance of the process is already running
                 if (args != null && args.Length != 0 && args.Length == 4
                     && SystemUtility.IsFirstInstance(((GuidAttribute)Assembly.GetExecutingAssembly()
-                    .GetCustomAttributes(typeof(GuidAttribute), false).GetValue(0)).Value.ToString()))
+                    .GetCustomAttributes(typeof(GuidAttribute), false).GetValue(0)).Value))
                 {
                     // Arguments must be loaded before the agent starts, because StartAgent blocks
                     // until a close signal and never returns to load them later.
