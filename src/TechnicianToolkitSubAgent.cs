@@ -185,7 +185,7 @@ namespace Torritix.SupportAssist.Client.Agent.TechnicianToolkit
             // Each argument is read as the text after its first '='; with no '=' IndexOf gives -1,
             // so the whole argument is kept. args[0] is never read, and fewer than four arguments
             // throw.
-            string isExecutedFromSARE = args[1].Substring(args[1].IndexOf('=') + 1);
+            string silentParameter = args[1].Substring(args[1].IndexOf('=') + 1);
             // The task id gets a "ttk_" prefix, so an argument "id=42" is stored as "ttk_42".
             string taskId = "ttk" + "_" + args[2].Substring(args[2].IndexOf('=') + 1);
             string parentProcessName = args[3].Substring(args[3].IndexOf('=') + 1);
@@ -194,7 +194,7 @@ namespace Torritix.SupportAssist.Client.Agent.TechnicianToolkit
             // is stored either way.
             if (!string.IsNullOrEmpty(parentProcessName) && parentProcessName.Equals("{4a0dca54-586c-45c2-b6d0-aa62b3623471}"))
             {
-                logger.Info("SupportAssist application is executed from SRE with silent parameter as: " + isExecutedFromSARE);
+                logger.Info("SupportAssist application is executed from SRE with silent parameter as: " + silentParameter);
             }
             _agent.DynamicValueSet("TTKArgs", taskId);
         }
