@@ -187,7 +187,7 @@ namespace Torritix.SupportAssist.Client.Agent.TechnicianToolkit
             // throw.
             string silentParameter = args[1].Substring(args[1].IndexOf('=') + 1);
             // The task id gets a "ttk_" prefix, so an argument "id=42" is stored as "ttk_42".
-            string taskId = "ttk" + "_" + args[2].Substring(args[2].IndexOf('=') + 1);
+            string taskId = "ttk_" + args[2].Substring(args[2].IndexOf('=') + 1);
             string parentProcessName = args[3].Substring(args[3].IndexOf('=') + 1);
 
             // Only a fixed parent value changes behaviour, and only to add a log line; the task id
