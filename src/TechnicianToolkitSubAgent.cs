@@ -64,8 +64,7 @@ namespace Torritix.SupportAssist.Client.Agent.TechnicianToolkit
         {
             // The framework agent is built from the config and exists before the constructor
             // returns, so LoadArguments can store values on it before the thread starts.
-            UnifiedAgentConfig ttkSubAgentConfig = GetTechnicianToolkitSubAgentConfig();
-            _agent = new Torritix.Client.Framework.Agent.Agent(ttkSubAgentConfig);
+            _agent = new Torritix.Client.Framework.Agent.Agent(GetTechnicianToolkitSubAgentConfig());
 
             if (_agentWrapper == null)
             {
@@ -159,13 +158,12 @@ namespace Torritix.SupportAssist.Client.Agent.TechnicianToolkit
         /// <returns></returns>
         private static UnifiedAgentConfig GetTechnicianToolkitSubAgentConfig()
         {
-            Assembly executingAssembly = Assembly.GetExecutingAssembly();
-            UnifiedAgentConfig ttkSubAgentConfig = new(
+            return new UnifiedAgentConfig(
                 UniqueAgentGuid,
                 UserProcessMutexGuid)
             {
                 ProductName = ProductName,
-                ProductVersion = FileVersionInfo.GetVersionInfo(executingAssembly.Location).FileVersion,
+                ProductVersion = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).FileVersion,
                 ServiceName = ServiceName,
                 PluginWildcards = new[] { "Torritix.Client.Framework.Plugin.*dll", "Torritix.SupportAssist.Client.Plugin.TechnicianToolkit.dll" },
                 AllowUnelevatedExecution = true,
@@ -173,7 +171,6 @@ namespace Torritix.SupportAssist.Client.Agent.TechnicianToolkit
                 LogPrefixName = "TechnicianToolkit",
                 ValidCertificateHashes = SARegistry.PluginsInformation.CertificateHash,
             };
-            return ttkSubAgentConfig;
         }
 
         /// <summary>
